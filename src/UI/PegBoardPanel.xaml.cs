@@ -113,8 +113,8 @@ namespace PegBoard.UI
             {
                 if (ToolManager.LoadToolsFromFilesystem())
                 {
-                    UpdateToolsList();
-                    // Replaces the "N tools loaded" text set just above.
+                    UpdateToolsList(SearchBox.Text);
+                    // Replaces the count text set just above.
                     StatusLabel.Text = $"Reloaded {ToolManager.ToolCount} tool{(ToolManager.ToolCount != 1 ? "s" : "")}";
                 }
                 else
