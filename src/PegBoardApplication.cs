@@ -81,7 +81,7 @@ namespace PegBoard
         {
             try
             {
-                DockablePaneId dockPaneId = PanePaneId;
+                DockablePaneId dockPaneId = PaneId;
 
                 // Create dockable pane state to specify if it's docked and where
                 DockablePaneState state = new DockablePaneState();
@@ -162,7 +162,7 @@ namespace PegBoard
         /// <summary>
         /// Pane ID constants
         /// </summary>
-        public static DockablePaneId PanePaneId = new DockablePaneId(new Guid("D7F8E9A0-1B2C-4D5E-6F7A-8B9C0D1E2F3A"));
+        public static DockablePaneId PaneId = new DockablePaneId(new Guid("D7F8E9A0-1B2C-4D5E-6F7A-8B9C0D1E2F3A"));
     }
 
     /// <summary>

@@ -19,7 +19,7 @@ namespace PegBoard.Commands
         /// <returns>Return status of the command</returns>
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
-            DockablePane pane = commandData.Application.GetDockablePane(PegBoardApplication.PanePaneId);
+            DockablePane pane = commandData.Application.GetDockablePane(PegBoardApplication.PaneId);
             if (pane.IsShown())
             {
                 pane.Hide();

@@ -13,7 +13,7 @@ namespace PegBoard.Tests
         {
             var command = (IExternalCommand)Assembly.Load("PegBoard").CreateInstance("PegBoard.Commands.ShowPanelCommand");
             var uiApp = new UIApplication(new Application(), null);
-            DockablePane pane = uiApp.GetDockablePane(PegBoardApplication.PanePaneId);
+            DockablePane pane = uiApp.GetDockablePane(PegBoardApplication.PaneId);
             string message = null;
 
             Assert.Equal(Result.Succeeded, command.Execute(new ExternalCommandData(uiApp), ref message, new ElementSet()));
