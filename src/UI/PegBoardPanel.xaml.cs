@@ -148,9 +148,9 @@ namespace PegBoard.UI
                         UseShellExecute = true
                     });
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
-                    StatusLabel.Text = $"Failed to open folder: {ex2.Message}";
+                    StatusLabel.Text = $"Failed to open folder: {ex.Message}";
                 }
             }
         }
