@@ -54,7 +54,7 @@ namespace PegBoard
                 dllButtonData.Image = GetEmbeddedImage("pegboard.png");
                 dllButtonData.ToolTip = "PegBoard Tools";
                 dllButtonData.LongDescription = "Show/Hide the PegBoard tools panel";
-                PushButton dllButton = dllPanel.AddItem(dllButtonData) as PushButton;
+                dllPanel.AddItem(dllButtonData);
 
                 // Register dockable pane
                 RegisterDockablePane(app);
@@ -81,16 +81,9 @@ namespace PegBoard
         {
             try
             {
-                DockablePaneId dockPaneId = PaneId;
-
-                // Create dockable pane state to specify if it's docked and where
-                DockablePaneState state = new DockablePaneState();
-                // Dock on the right
-                state.DockPosition = DockPosition.Right;
-
                 // Register the pane with a provider
                 PegBoardPaneProvider provider = new PegBoardPaneProvider();
-                app.RegisterDockablePane(dockPaneId, "PegBoard", provider);
+                app.RegisterDockablePane(PaneId, "PegBoard", provider);
             }
             catch (Exception ex)
             {
